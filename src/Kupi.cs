@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class Kupi : MonoBehaviour
+{
+    public GameObject BuyHolder;
+    void Start()
+    {
+
+    }
+    void Update()
+    {
+    }
+    public void Kupljeno(string s)
+    {
+
+        PlayerPrefs.SetInt("inapp", 1);
+        
+        BuyHolder.SendMessage("Zavrseno");
+        GameObject.Find("Kupi").SendMessage("Obustavi");
+        Application.LoadLevel(Application.loadedLevel);
+    }
+    public void Greska(string p)
+    {
+
+        BuyHolder.SendMessage("Zavrseno");
+    }
+}
