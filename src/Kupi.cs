@@ -24,4 +24,14 @@ public class Kupi : MonoBehaviour
 
         BuyHolder.SendMessage("Zavrseno");
     }
+    public void Obustavi()
+    {
+        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        {
+            using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                obj_Activity.Call("Obustavi");
+            }
+        }
+    }
 }
