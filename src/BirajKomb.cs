@@ -108,7 +108,7 @@ public class BirajKomb : MonoBehaviour {
         
         if (PlayerPrefs.GetInt("poslao") != 1)
         {            
-            int sijalice = PlayerPrefs.GetInt("sijalice");
+            int sijalice = PlayerPrefs.GetInt("sijalice", 10);
             sijalice += 3;
             PlayerPrefs.SetInt("sijalice", sijalice);
             Get3Bulbs.SetActive(false);
