@@ -13,6 +13,11 @@ public class HSController : MonoBehaviour {
     void Start()
     {
         GetMD5HashString("opremdobro");
+        StartCoroutine(GetScores());
+    }
+    public void SubmitScore(string name)
+    {
+        StartCoroutine(PostScores(name, PlayerPrefs.GetInt("high")));
     }
     IEnumerator PostScores(string name, int score)
     {
