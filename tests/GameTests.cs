@@ -43,6 +43,13 @@ public class GameTests
         Play("click DugmeOK");
     }
 
+    // As the activity leaves a received challenge in the prefs.
+    static void ReceiveChallenge(params int[] row)
+    {
+        PlayerPrefs.SetInt("challenge", 1);
+        for (int i = 0; i < 4; i++) PlayerPrefs.SetInt("boja" + (i + 1), row[i]);
+    }
+
     static int NotIn(int[] row) { return Enumerable.Range(0, 6).First(c => !row.Contains(c)); }
 
     int Count(string line) { return Screen.Split('\n').Count(l => l.TrimEnd() == line); }
@@ -131,11 +138,7 @@ public class GameTests
     [Fact]
     public void TakesAReceivedChallengeAsTheRowOnce()
     {
-        PlayerPrefs.SetInt("challenge", 1);
-        PlayerPrefs.SetInt("boja1", 3);
-        PlayerPrefs.SetInt("boja2", 1);
-        PlayerPrefs.SetInt("boja3", 4);
-        PlayerPrefs.SetInt("boja4", 1);
+        ReceiveChallenge(3, 1, 4, 1);
         Assert.Equal(new[] { 3, 1, 4, 1 }, Start());
         Assert.Equal(0, PlayerPrefs.GetInt("challenge"));
     }
@@ -191,11 +194,7 @@ public class GameTests
     [Fact]
     public void ScoresRepeatedColoursOnce()
     {
-        PlayerPrefs.SetInt("challenge", 1);
-        PlayerPrefs.SetInt("boja1", 0);
-        PlayerPrefs.SetInt("boja2", 0);
-        PlayerPrefs.SetInt("boja3", 1);
-        PlayerPrefs.SetInt("boja4", 2);
+        ReceiveChallenge(0, 0, 1, 2);
         Start();
         Line(0, 1, 0, 0);
         Assert.Contains("namestu: 1", Screen);
