@@ -35,7 +35,7 @@ public class BirajKomb : MonoBehaviour {
             for (int i = 0; i < 4; i++) {
                 postavljeno[i] = false;
                 if (Zabrisanje[i]!=null && Zabrisanje[i].activeSelf) {
-                    Zabrisanje[i].SetActive(false);
+                    Destroy(Zabrisanje[i]);
                 }
             }
             this.gameObject.SetActive(false);
@@ -64,7 +64,7 @@ public class BirajKomb : MonoBehaviour {
                if (postavljeno[i] == true && hit.transform == Zabrisanje[i].transform) {
                   kontrolerkraja = false;
                   postavljeno[i] = false;
-                  Zabrisanje[i].SetActive(false);
+                  Destroy(Zabrisanje[i]);
                }
             }
             if (indeks > 3) {
@@ -74,7 +74,7 @@ public class BirajKomb : MonoBehaviour {
                 for (int i = 0; i < 4; i++) {
                     postavljeno[i] = false;
                     if (Zabrisanje[i] != null && Zabrisanje[i].activeSelf) {
-                        Zabrisanje[i].SetActive(false);
+                        Destroy(Zabrisanje[i]);
                     }
                 }
                 this.gameObject.SetActive(false);

@@ -227,7 +227,7 @@ public class Galavana : MonoBehaviour
                     {
                         DugmeOK.SetActive(false);
                         postavljeno[i] = false;
-                        Zabrisanje[i].SetActive(false);
+                        Destroy(Zabrisanje[i]);
                     }
                 }
                

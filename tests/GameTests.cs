@@ -60,7 +60,7 @@ public class GameTests
         var row = Start();
         int wrong = NotIn(row);
         Play("click Boja" + row[0], "click Boja" + row[1], "click Boja" + wrong, "click Lopta" + wrong + "(Clone)");
-        Assert.Contains("Lopta" + wrong + "(Clone) hidden", Screen);
+        Assert.DoesNotContain(Host.scene, g => g.name == "Lopta" + wrong + "(Clone)"); // a ball taken out is destroyed
         Line(row[2], wrong);
         Assert.Contains("DugmeOK shown", Screen);
         Assert.Contains("namestu: 3", Screen);
@@ -155,6 +155,7 @@ public class GameTests
         Play("show ChallengeHolder", "click backspace", "show ChallengeHolder", "escape");
         Assert.Equal(3, Count("ChallengeHolder hidden"));
         Assert.Equal(2, Count("activity: Obustavi()"));
+        Assert.DoesNotContain(Host.scene, g => g.transform.parent != null && g.transform.parent.gameObject.name == "ParentZaChallKomb");
     }
 
     [Fact]

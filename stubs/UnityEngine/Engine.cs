@@ -106,6 +106,15 @@ namespace UnityEngine
             g.transform.position = position;
             return g;
         }
+
+        // The object leaves the scene at once (Unity lets it go at the frame's end).
+        public static void Destroy(Object obj)
+        {
+            var g = (GameObject)obj;
+            g.active = false;
+            Host.scene.Remove(g);
+            Host.Say(g.name + " destroyed");
+        }
     }
 
     public class GameObject : Object
