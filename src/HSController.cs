@@ -12,7 +12,7 @@ public class HSController : MonoBehaviour {
 
     void Start()
     {
-        GetMD5HashString("opremdobro");
+        GetSHA1HashString("opremdobro");
         StartCoroutine(GetScores());
     }
     public void SubmitScore(string name)
@@ -48,7 +48,7 @@ public class HSController : MonoBehaviour {
             print("KONEKTOVAN" + hs_get.text);
         }
     }
-    public static string GetMD5HashString(string unhashed)
+    public static string GetSHA1HashString(string unhashed)
     {
         Debug.Log("Generating SHA1 hash value");
         byte[] bytes = Encoding.ASCII.GetBytes(unhashed);

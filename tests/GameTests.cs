@@ -219,7 +219,7 @@ public class GameTests
     {
         Start();
         Assert.Contains("There was an error getting the high score: ", Screen);
-        Assert.Equal("a9993e364706816aba3e25717850c26c9cd0d89d", HSController.GetMD5HashString("abc"));
+        Assert.Equal("a9993e364706816aba3e25717850c26c9cd0d89d", HSController.GetSHA1HashString("abc"));
 
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
