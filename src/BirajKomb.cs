@@ -51,7 +51,7 @@ public class BirajKomb : MonoBehaviour {
                      if (postavljeno[j] == false && jednom == true) {
                         jednom = false;
                         postavljeno[j] = true;
-                        Zabrisanje[j] = Instantiate(prefabovi[i]) as GameObject;
+                        Zabrisanje[j] = Instantiate(prefabovi[i]);
                         Zabrisanje[j].transform.parent = ParentZaChallKomb.transform;
                         Zabrisanje[j].transform.localPosition = new Vector3(pozicije[j].x, 0.088f, 0.0f);
                         Zabrisanje[j].transform.tag = "x";

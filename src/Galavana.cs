@@ -143,7 +143,7 @@ public class Galavana : MonoBehaviour
         for (int i= 0; i<4;i++)
         {
             float teslenovskix = -0.55f + i * 1.58f;
-            LopticaKomb = Instantiate(prefabovi[kombinacija[i]], new Vector3(teslenovskix, 9.93f, 0.000f), Quaternion.identity) as GameObject;
+            LopticaKomb = Instantiate(prefabovi[kombinacija[i]], new Vector3(teslenovskix, 9.93f, 0.000f), Quaternion.identity);
             LopticaKomb.transform.parent = TatkoZaKombinaciju.transform;
         }
         GameObject.Find("Kupi").SendMessage("Obustavi");
@@ -513,19 +513,19 @@ public class Galavana : MonoBehaviour
             {
                 if (k == 0)
                 {
-                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x, tackica1y + razlikamalay + (indekslinija - 1) * razlikavelikay, 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x, tackica1y + razlikamalay + (indekslinija - 1) * razlikavelikay, 0.000f), Quaternion.identity);
                 }
                 else if (k == 1)
                 {
-                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + razlikamalay + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + razlikamalay + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity);
                 }
                 else if (k == 2)
                 {
-                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x, tackica1y + ((indekslinija - 1) * razlikavelikay), 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x, tackica1y + ((indekslinija - 1) * razlikavelikay), 0.000f), Quaternion.identity);
                 }
                 else if (k == 3)
                 {
-                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(CrnaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity);
                 }
                 tackica.transform.parent = ParentZaTackice.transform;
             }
@@ -534,19 +534,19 @@ public class Galavana : MonoBehaviour
             {
                    if (i == 0)
                 {
-                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x, tackica1y + razlikamalay + (indekslinija - 1) * razlikavelikay, 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x, tackica1y + razlikamalay + (indekslinija - 1) * razlikavelikay, 0.000f), Quaternion.identity);
                 }
                 else if (i == 1)
                 {
-                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + razlikamalay + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + razlikamalay + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity);
                 }
                 else if (i == 2)
                 {
-                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x, tackica1y + ((indekslinija - 1) * razlikavelikay), 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x, tackica1y + ((indekslinija - 1) * razlikavelikay), 0.000f), Quaternion.identity);
                 }
                 else if (i == 3)
                 {
-                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity) as GameObject;
+                    tackica = Instantiate(BelaTackaPrefab, new Vector3(tackica1x + razlikamalax, (tackica1y + ((indekslinija - 1) * razlikavelikay)), 0.000f), Quaternion.identity);
                 }
                 tackica.transform.parent = ParentZaTackice.transform;
             }
