@@ -88,7 +88,7 @@ public class BirajKomb : MonoBehaviour {
     IEnumerator posaljiChall() {
         using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
                 using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {            
-                    obj_Activity.Call("Challenge", (boje[0]), (boje[1]), (boje[2]), (boje[3]));
+                    obj_Activity.Call("Challenge", boje[0], boje[1], boje[2], boje[3]);
                 }
             }
         yield return null;
@@ -96,7 +96,7 @@ public class BirajKomb : MonoBehaviour {
     public void Logovanje() {
         using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
-                obj_Activity.Call("facebook", (2));
+                obj_Activity.Call("facebook", 2);
             }
         }
     }
